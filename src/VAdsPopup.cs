@@ -76,6 +76,25 @@ public class VAdsPopup : MonoBehaviour
 		gameObject.SetActive (false);
 	}
 
+	public void btnYes()
+	{
+		VSound.Click ();
+		// A purchase with coins confirms at once; the ad types confirm when the ad has finished.
+		if (typePopup == 2)
+		{
+			eventOk.OnNext (true);
+			return;
+		}
+		getResult.Take (1).Subscribe (result =>
+		{
+			if (result == Ads.ShowResult.Finished)
+				eventOk.OnNext (true);
+			else
+				VToast.showEvent.OnNext (LanguageController.GetString ("unity_failed"));
+		}).AddTo (disPopup);
+		Ads.AdmobController.ShowRewardedVideo (getResult);
+	}
+
 	void show_ads_test()
 	{
 		GameObject go = new GameObject ();

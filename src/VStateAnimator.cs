@@ -39,8 +39,9 @@ public class VStateAnimator : MonoBehaviour
         // The integer part of stateValue picks a pair of neighbouring states and the fraction
         // blends them. For example, 1.25 gives 75% of state 1 and 25% of state 2.
         int currentID = Mathf.FloorToInt(stateValue.Value);
-        // Negative values, and any value needing an index past the end, are ignored. With 3 states
-        // the usable range is [0, 2), so exactly 2 leaves the pose unchanged.
+        // The last state is the end of the pair before it. Negative values, and any value needing
+        // an index past the end, are ignored. With 3 states the usable range is [0, 2].
+        if (stateValue.Value == stateList.Count - 1 && currentID > 0) currentID--;
         if (stateList.Count <= currentID + 1 || stateValue.Value < 0) return;
 
         float currentValue = 1 - stateValue.Value + currentID;
