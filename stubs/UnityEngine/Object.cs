@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     public class Object
     {
-        internal bool destroyed;
+        internal bool destroyed, destroying;
         internal double destroyAt = -1;
         string _name;
         public virtual string name { get { return _name; } set { _name = value; } }
