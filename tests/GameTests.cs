@@ -15,6 +15,7 @@ public class GameTests : Play
         var spawn = Object.FindObjectOfType<HeroObject>().startAnimationImageList;
         Assert.False(spawn[0].gameObject.activeSelf || spawn[1].gameObject.activeSelf);
         Assert.NotEqual(0, Obj("enemy").transform.GetChild(0).localEulerAngles.z);
+        Assert.NotEqual(0, Obj("wingR").transform.localEulerAngles.z);
         Assert.NotEqual(0, Obj("ring0").transform.localEulerAngles.z);
         Assert.NotEqual(Vector3.one, Obj("ring").transform.localScale);
         Assert.InRange(GameMode.Inst.time, 0.8f, 1);

@@ -47,7 +47,6 @@ namespace UnityEngine
     public struct Scene
     {
         public string name;
-        public int buildIndex;
     }
 
     public sealed class GameObject : Object
@@ -141,7 +140,6 @@ namespace UnityEngine
             get { return _enabled; }
             set { if (_enabled != value) { _enabled = value; Engine.Refresh(go); } }
         }
-        public bool isActiveAndEnabled { get { return _enabled && go.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -168,7 +166,7 @@ namespace UnityEngine
         public Quaternion localRotation { get; set; } = Quaternion.identity;
         public Vector3 localScale { get; set; } = Vector3.one;
 
-        public Transform parent { get { return parent_; } set { SetParent(value); } }
+        public Transform parent { get { return parent_; } }
         public Transform root { get { return parent_ == null ? this : parent_.root; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }

@@ -23,8 +23,6 @@ namespace UnityEngine
         public static int frameCount { get { return Engine.frameCount; } }
     }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
-
     public static class Debug
     {
         public static void Log(object message) { Engine.Print("log: " + message); }
@@ -35,13 +33,8 @@ namespace UnityEngine
 
     public enum SystemLanguage { English, Russian, Unknown }
 
-    public enum RuntimePlatform { LinuxPlayer }
-
     public static class Application
     {
-        public static bool isPlaying { get { return true; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-
         /// <summary>From the machine's locale: LC_ALL, LC_MESSAGES or LANG.</summary>
         public static SystemLanguage systemLanguage
         {
@@ -74,7 +67,7 @@ namespace UnityEngine
         public static float dpi;
     }
 
-    public enum KeyCode { None = 0, Escape = 27, Space = 32 }
+    public enum KeyCode { None = 0, Escape = 27 }
 
     public static class Input
     {
