@@ -167,6 +167,7 @@ public static class Scenes
 
         var tutorial = Obj("tutorial", canvas).gameObject.AddComponent<Tutorial>();
         tutorial.canvasGroup = tutorial.gameObject.AddComponent<CanvasGroup>();
+        tutorial.timeTutorDestroy = 0.15f;
         var ring = Img("ring", tutorial.transform, "ring");
         Img("hand", ring.transform, "hand");
         tutorial.handRingList.Add(ring);

@@ -156,12 +156,12 @@ public class MenuTests : Play
     [Fact]
     public void HoldingTheCheatButtonFiveSecondsOpensEveryItem()
     {
-        Run("hold cheatBtn 4", "wait 2");
+        // The hold's delay reads the wall clock, so these holds take real time.
+        Engine.realTime = true;
+        Run("hold cheatBtn 4", "wait 1.5");
         Assert.Contains(Saved().itemLockList, x => x.isLock);
         Restart();
-        // The hold's delay reads the wall clock, so this hold takes real time.
-        Engine.realTime = true;
-        Run("hold cheatBtn 5.1");
+        Run("hold cheatBtn 5.5");
         Assert.DoesNotContain(Saved().itemLockList, x => x.isLock);
     }
 }
