@@ -131,12 +131,10 @@ namespace DG.Tweening
             }
         }
 
-        /// <summary>Kills the tweens of that target; returns how many.</summary>
-        public static int Kill(object target)
+        /// <summary>Kills the tweens of that target.</summary>
+        public static void Kill(object target)
         {
-            var list = tweens.Where(x => Equals(x.target, target)).ToList();
-            list.ForEach(x => x.Kill());
-            return list.Count;
+            tweens.Where(x => Equals(x.target, target)).ToList().ForEach(x => x.Kill());
         }
     }
 

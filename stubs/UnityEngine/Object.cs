@@ -26,10 +26,9 @@ namespace UnityEngine
         public static void Destroy(Object obj, float t = 0) { Engine.Destroy(obj, t); }
         public static void DontDestroyOnLoad(Object obj)
         {
-            GameObject go = obj is Component c ? c.gameObject : obj as GameObject;
-            go.transform.root.gameObject.ownScene = Engine.dontDestroyScene;
+            ((GameObject)obj).transform.root.gameObject.ownScene = Engine.dontDestroyScene;
         }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return Engine.Instantiate(original, parent); }
+        public static GameObject Instantiate(GameObject original, Transform parent) { return Engine.Instantiate(original, parent); }
         public static T[] FindObjectsOfType<T>() where T : Object { return Engine.Find<T>(false).ToArray(); }
         public static T FindObjectOfType<T>() where T : Object { return Engine.Find<T>(false).FirstOrDefault(); }
     }

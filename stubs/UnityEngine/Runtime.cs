@@ -50,7 +50,7 @@ namespace UnityEngine
         public static void Quit()
         {
             Engine.Print("application: quit");
-            Engine.quitRequested = true;
+            Engine.QuitRequested = true;
         }
     }
 
