@@ -70,17 +70,18 @@ public class Game : MonoBehaviour
         {
             var image = GameObject.Find("cheatBtn").GetComponent<Image>();
             // Holding cheatBtn for 5 seconds runs OnLockAllItem. Releasing it clears cd, which
-            // disposes the pending delay, so a shorter hold does nothing.
-            image.OnPointerDownAsObservable().Delay(TimeSpan.FromSeconds(5)).Subscribe((_) =>
+            // disposes the pending timer, so a shorter hold does nothing.
+            image.OnPointerDownAsObservable().Subscribe((_) => Observable.Timer(TimeSpan.FromSeconds(5)).Subscribe((__) =>
             {
                 Setting.Inst.OnLockAllItem();
             })
-                .AddTo(cd);
+                .AddTo(cd))
+                .AddTo(this);
             image.OnPointerUpAsObservable().Subscribe((_) =>
             {
                 cd.Clear();
             })
-                .AddTo(cd);
+                .AddTo(this);
         }
 
         VButton.onClick.Where(x => x.nameObject == "play").Subscribe((_) =>

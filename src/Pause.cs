@@ -134,8 +134,8 @@ public class Pause : MonoBehaviour
     }
 
     /// <summary>
-    /// Wing, drift and head tweens are tagged "pause" when killed; coroutines stop so no loop keeps
-    /// starting tweens on a hidden panel.
+    /// Wing, drift, head and body tweens carry the id "pause" and are killed with it; coroutines
+    /// stop so no loop keeps starting tweens on a hidden panel.
     /// </summary>
     void OnDisable()
     {
@@ -265,8 +265,8 @@ public class Pause : MonoBehaviour
                 rotationRandom = Random.Range(20f, 25f);
             }
            
-            wingRightImage.transform.DOLocalRotate(Vector3.forward * rotationRandom, timeAnima).SetEase(rotationRandom < 0 ? Ease.InOutQuad : Ease.OutQuad).SetUpdate(true);
-            wingLeftImage.transform.DOLocalRotate(Vector3.back * rotationRandom, timeAnima).SetEase(rotationRandom < 0 ? Ease.InOutQuad : Ease.OutQuad).SetUpdate(true);
+            wingRightImage.transform.DOLocalRotate(Vector3.forward * rotationRandom, timeAnima).SetEase(rotationRandom < 0 ? Ease.InOutQuad : Ease.OutQuad).SetUpdate(true).SetId("pause");
+            wingLeftImage.transform.DOLocalRotate(Vector3.back * rotationRandom, timeAnima).SetEase(rotationRandom < 0 ? Ease.InOutQuad : Ease.OutQuad).SetUpdate(true).SetId("pause");
             // Waiting exactly the tween length lets each flap start where the last one ended.
             yield return new WaitForSecondsRealtime(timeAnima);
         }
@@ -280,7 +280,7 @@ public class Pause : MonoBehaviour
             float timeAnima = Random.Range(0.5f, 1f);
             // Each move targets a new random point within 20 units of home, so the fairy never
             // drifts away over time.
-            rectFairy.DOLocalMove(startPos + new Vector3(Random.Range(-rangeMove, rangeMove), Random.Range(-rangeMove, rangeMove), 0), timeAnima).SetEase(Ease.InOutSine).SetUpdate(true);
+            rectFairy.DOLocalMove(startPos + new Vector3(Random.Range(-rangeMove, rangeMove), Random.Range(-rangeMove, rangeMove), 0), timeAnima).SetEase(Ease.InOutSine).SetUpdate(true).SetId("pause");
             yield return new WaitForSecondsRealtime(timeAnima);
         }
     }
@@ -309,7 +309,7 @@ public class Pause : MonoBehaviour
                 rotationRandom = Random.Range(8f, 15f);
             }
 
-            headImage.transform.DOLocalRotate(Vector3.forward * rotationRandom, timeAnima).SetEase(Ease.InOutSine).SetUpdate(true);
+            headImage.transform.DOLocalRotate(Vector3.forward * rotationRandom, timeAnima).SetEase(Ease.InOutSine).SetUpdate(true).SetId("pause");
             yield return new WaitForSecondsRealtime(timeAnima);
         }
     }
@@ -334,7 +334,7 @@ public class Pause : MonoBehaviour
             }  
             moveVec3 = new Vector3(Random.Range(-2f, 2f), moveVec3.y, 0);
 
-            headImage.transform.parent.DOLocalMove(startBodyPos + moveVec3, timeAnima).SetEase(Ease.InOutSine).SetUpdate(true);
+            headImage.transform.parent.DOLocalMove(startBodyPos + moveVec3, timeAnima).SetEase(Ease.InOutSine).SetUpdate(true).SetId("pause");
             yield return new WaitForSecondsRealtime(timeAnima);
         }
     }

@@ -30,9 +30,9 @@ public class VSound : MonoBehaviour
         VSound vSound = goSound.AddComponent<VSound>();
         source.clip = clip;
         source.playOnAwake = false;
-        // If the resource is missing, clip is null and this line throws before the entry is added
-        // to the registry.
-        goSound.name = clip.name;
+        // If the resource is missing, clip is null: the object takes the clip name and the entry is
+        // still added, so DestroyAllSounds can remove it.
+        goSound.name = clip != null ? clip.name : clipName;
         // Takes the lowest free id from 1 to clips.Count, filling gaps left by removed entries. If
         // none is free, ID stays 0. For example, with ids {0,2} the new id is 1, and with an empty
         // registry it is 0.
@@ -48,8 +48,8 @@ public class VSound : MonoBehaviour
                 break;
             }
         }
-        // Entries are always created with isMusic false, so soundEnabled is the setting that mutes
-        // them.
+        // Entries are created with isMusic false, so soundEnabled mutes them; a caller marks music
+        // (as Game does) before Start subscribes, and musicEnabled then mutes that entry.
         VAudioSource vAudioSource = new VAudioSource(clipName, clip, source, destroy, vSound.ID, false);
         clips.Add(vAudioSource);
         return vAudioSource;

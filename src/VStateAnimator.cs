@@ -97,7 +97,8 @@ public class VStateAnimator : MonoBehaviour
     /// </summary>
     public static VStateAnimator FindAnimator(string nameAnim)
     {
-        List<VStateAnimator> vAnimators = Resources.FindObjectsOfTypeAll<VStateAnimator>().Where(x => x.isScene == true).ToList();
+        // FindObjectsOfTypeAll also returns prefab assets; the scene-name check keeps scene objects.
+        List<VStateAnimator> vAnimators = Resources.FindObjectsOfTypeAll<VStateAnimator>().Where(x => x.isScene == true && x.gameObject.scene.name != null).ToList();
         // There is no active check here, so this can return an inactive animator.
         VStateAnimator fAnimators = vAnimators.FirstOrDefault(x => x.nameObj == nameAnim);
 

@@ -46,13 +46,19 @@ public abstract class WorldObject : MonoBehaviour
 
     public virtual void ResetObject()
     {
-        // Position, rotation and scale all return over 1 second. isActive becomes true at once,
-        // not after the tweens.
+        // Position, rotation and scale all return over 1 second. isActive and the colliders that
+        // Activate turned off come back at once, not after the tweens.
         float animaTime = 1f;
 
         mainRect.DOLocalMove(startPos, animaTime);
-        mainRect.DORotate(startRot, animaTime);
+        mainRect.DOLocalRotate(startRot, animaTime);
         mainRect.DOScale(startScale, animaTime);
+
+        Collider2D[] colliders = gameObject.GetComponentsInChildren<Collider2D>();
+        foreach (Collider2D col in colliders)
+        {
+            col.enabled = true;
+        }
 
         isActive.Value = true;
     }

@@ -156,8 +156,6 @@ public class MenuTests : Play
     [Fact]
     public void HoldingTheCheatButtonFiveSecondsOpensEveryItem()
     {
-        // The hold's delay reads the wall clock, so these holds take real time.
-        Engine.realTime = true;
         Run("hold cheatBtn 4", "wait 1.5");
         Assert.Contains(Saved().itemLockList, x => x.isLock);
         Restart();

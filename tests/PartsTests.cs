@@ -134,6 +134,12 @@ public class PartsTests : Play
         Assert.Equal(Vector3.zero, panel.localPosition);
         VUIAnimator.SetDefault("setting");
         Assert.Equal(-1500, panel.localPosition.y);
+
+        var prefab = new GameObject("prefab").AddComponent<VStateAnimator>();
+        prefab.nameObj = "setting";
+        Engine.Asset(prefab.gameObject);
+        Engine.Load(0);
+        Assert.Same(Get<VStateAnimator>("setting_panel"), VStateAnimator.FindAnimator("setting"));
     }
 
     [Fact]
@@ -201,6 +207,8 @@ public class PartsTests : Play
         Assert.True(fairy.isActive.Value);
         Run("wait 1.1");
         Assert.Equal(new Vector3(-200, 100, 0), fairy.mainRect.localPosition);
+        Run("touch fairy1");
+        Assert.False(fairy.isActive.Value);
 
         var enemy = Get<EnemyObject>("enemy");
         enemy.isNotDestroy = true;

@@ -21,6 +21,7 @@ namespace DG.Tweening
         internal Ease ease = Ease.OutQuad;
         internal int loops = 1;
         internal LoopType loopType;
+        internal object id;
         internal bool relative, unscaled, killed, started;
         internal double elapsed;
 
@@ -131,10 +132,10 @@ namespace DG.Tweening
             }
         }
 
-        /// <summary>Kills the tweens of that target.</summary>
-        public static void Kill(object target)
+        /// <summary>Kills the tweens of that target or id.</summary>
+        public static void Kill(object targetOrId)
         {
-            tweens.Where(x => Equals(x.target, target)).ToList().ForEach(x => x.Kill());
+            tweens.Where(x => Equals(x.target, targetOrId) || Equals(x.id, targetOrId)).ToList().ForEach(x => x.Kill());
         }
     }
 
@@ -153,6 +154,7 @@ namespace DG.Tweening
         public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween { t.loops = loops; t.loopType = loopType; return t; }
         public static T SetRelative<T>(this T t) where T : Tween { t.relative = true; return t; }
         public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { t.unscaled = isIndependentUpdate; return t; }
+        public static T SetId<T>(this T t, object id) where T : Tween { t.id = id; return t; }
     }
 
     public static class ShortcutExtensions
@@ -193,11 +195,6 @@ namespace DG.Tweening
         {
             return new Tweener(target, () => new Vector3(target.localPosition.y, 0, 0),
                 v => target.localPosition = new Vector3(target.localPosition.x, v.x, target.localPosition.z), new Vector3(endValue, 0, 0), duration);
-        }
-
-        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration)
-        {
-            return new Tweener(target, () => target.eulerAngles, v => target.eulerAngles = v, endValue, duration, true);
         }
 
         public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration)
