@@ -203,7 +203,6 @@ namespace UnityEngine
                 localPosition = new Vector3(v.x / s.x, v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
             }
         }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
     }
