@@ -210,6 +210,6 @@ namespace DG.Tweening
     }
 }
 
-// Namespaces that vToast.cs imports; nothing in them is called.
+// Namespaces that VToast.cs imports; nothing in them is called.
 namespace DG.Tweening.Plugins.Core { internal static class Placeholder { } }
 namespace DG.Tweening.Plugins.Options { internal static class Placeholder { } }
