@@ -240,8 +240,8 @@ public class Pause : MonoBehaviour
     /// </summary>
     IEnumerator AnimationFairy(RectTransform rectFairy)
     {
-        GameObject wingRightImage = IxbeVel.findChildObj(rectFairy.transform, "wingR");
-        GameObject wingLeftImage = IxbeVel.findChildObj(rectFairy.transform, "wingL");
+        GameObject wingRightImage = VLab.findChildObj(rectFairy.transform, "wingR");
+        GameObject wingLeftImage = VLab.findChildObj(rectFairy.transform, "wingL");
         while (true)
         {
             float timeAnima = Random.Range(0.25f, 0.35f);
