@@ -60,19 +60,19 @@ public class PortalObject : WorldObject
                 disInkAnima.Clear();
                 
                 //Anima
-                float aniaTime = 1f;
+                float animaTime = 1f;
                 VSound.Play("new/fx_portal",false,true,true);
                 
-                imagePortalList[0].transform.DOScale(1f, aniaTime);
-                imagePortalList[1].transform.DOScale(1f, aniaTime);
+                imagePortalList[0].transform.DOScale(1f, animaTime);
+                imagePortalList[1].transform.DOScale(1f, animaTime);
             }
             else
             {
                 //Anima
-                float aniaTime = 0.5f;
+                float animaTime = 0.5f;
                 
-                imagePortalList[0].transform.DOScale(0.7f, aniaTime);
-                imagePortalList[1].transform.DOScale(0.7f, aniaTime);
+                imagePortalList[0].transform.DOScale(0.7f, animaTime);
+                imagePortalList[1].transform.DOScale(0.7f, animaTime);
             }
 
             // Sprite index 1 is used while open and 0 while closed. imagePortalList needs at least

@@ -72,9 +72,9 @@ public class VStateAnimator : MonoBehaviour
         List<VStateAnimator> vAnimators = Resources.FindObjectsOfTypeAll<VStateAnimator>().Where(x => x.isScene == true).ToList();
         List<VStateAnimator> fAnimators = vAnimators.FindAll(x => x.nameObj == nameAnim && x.gameObject.activeInHierarchy);
 
-        foreach (VStateAnimator variable in fAnimators)
+        foreach (VStateAnimator animator in fAnimators)
         {
-            variable.stateValue.Value = valueAnim;
+            animator.stateValue.Value = valueAnim;
         }
     }
 
@@ -86,9 +86,9 @@ public class VStateAnimator : MonoBehaviour
         List<VStateAnimator> vAnimators = Resources.FindObjectsOfTypeAll<VStateAnimator>().Where(x => x.isScene == true).ToList();
         List<VStateAnimator> fAnimators = vAnimators.FindAll(x => x.nameObj == nameAnim && x.gameObject.activeInHierarchy);
 
-        foreach (VStateAnimator variable in fAnimators)
+        foreach (VStateAnimator animator in fAnimators)
         {
-            variable.TweenAnimator(time, start, end, easy);
+            animator.TweenAnimator(time, start, end, easy);
         }
     }
 
@@ -100,9 +100,7 @@ public class VStateAnimator : MonoBehaviour
         // FindObjectsOfTypeAll also returns prefab assets; the scene-name check keeps scene objects.
         List<VStateAnimator> vAnimators = Resources.FindObjectsOfTypeAll<VStateAnimator>().Where(x => x.isScene == true && x.gameObject.scene.name != null).ToList();
         // There is no active check here, so this can return an inactive animator.
-        VStateAnimator fAnimators = vAnimators.FirstOrDefault(x => x.nameObj == nameAnim);
-
-        return fAnimators;
+        return vAnimators.FirstOrDefault(x => x.nameObj == nameAnim);
     }
     [System.Serializable]
     public struct State
