@@ -326,13 +326,13 @@ public class Pause : MonoBehaviour
             // rest height.
             if(headImage.transform.parent.localPosition.y < startBodyPos.y)
             {
-                moveVec3 = new Vector3(moveVec3.x, Random.Range(3f, 7f), 0);
+                moveVec3.y = Random.Range(3f, 7f);
             }
             else
             {
-                moveVec3 = new Vector3(moveVec3.x, -Random.Range(3f, 7f), 0);
+                moveVec3.y = -Random.Range(3f, 7f);
             }  
-            moveVec3 = new Vector3(Random.Range(-2f, 2f), moveVec3.y, 0);
+            moveVec3.x = Random.Range(-2f, 2f);
 
             headImage.transform.parent.DOLocalMove(startBodyPos + moveVec3, timeAnima).SetEase(Ease.InOutSine).SetUpdate(true).SetId("pause");
             yield return new WaitForSecondsRealtime(timeAnima);

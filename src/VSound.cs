@@ -192,9 +192,7 @@ public class VSound : MonoBehaviour
     /// </summary>
     public static VAudioSource FindVAudioSource(string clipName)
     {
-        VAudioSource fVAudioSource = clips.FirstOrDefault(x => x.clipName == clipName);
-
-        return fVAudioSource;
+        return clips.FirstOrDefault(x => x.clipName == clipName);
     }
 
     public class VAudioSource
