@@ -20,7 +20,7 @@ public class CollectObject : WorldObject
 
     CompositeDisposable disAnima;
 
-    float randTempValue;
+    float swingAngle;
 
     private void OnEnable()
     {
@@ -85,12 +85,12 @@ public class CollectObject : WorldObject
         {
             // A swing angle of 10–30 degrees with a random sign. The object starts tilted at
             // +angle.
-            randTempValue = UnityEngine.Random.Range(10f, 30f) * (UnityEngine.Random.value < 0.5f ? 1f : -1f);
-            image.transform.localRotation = Quaternion.Euler(Vector3.forward * randTempValue);
+            swingAngle = UnityEngine.Random.Range(10f, 30f) * (UnityEngine.Random.value < 0.5f ? 1f : -1f);
+            image.transform.localRotation = Quaternion.Euler(Vector3.forward * swingAngle);
             Observable.Interval(System.TimeSpan.FromSeconds(timeAnima * 2)).TakeUntilDisable(gameObject).StartWith(0).Delay(System.TimeSpan.FromSeconds(UnityEngine.Random.value / 2)).Subscribe(_ =>
             {
                 // Two 1 s yoyo loops swing to -angle and back, filling the 2 s interval.
-                image.transform.DOLocalRotate(Vector3.back * randTempValue, timeAnima).SetEase(Ease.InOutSine).SetLoops(2, LoopType.Yoyo);
+                image.transform.DOLocalRotate(Vector3.back * swingAngle, timeAnima).SetEase(Ease.InOutSine).SetLoops(2, LoopType.Yoyo);
             }).AddTo(disAnima);
         }
     }
