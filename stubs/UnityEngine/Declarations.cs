@@ -2,8 +2,6 @@
 // Analytics and Advertisements (UnityEngine.Analytics, UnityEngine.Advertisements).
 namespace UnityEngine
 {
-    public class Animator : Behaviour { }
-    public struct AnimatorStateInfo { }
     public class WWW { }
     public class AsyncOperation : YieldInstruction { }
 }
